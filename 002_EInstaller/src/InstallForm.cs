@@ -66,7 +66,7 @@ namespace EInstaller
                 MyVersion = new Version(Doc.DocumentElement.Attributes["version"].Value);
                 this.Text = MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build + " " + Lang.Get("Installer");
 
-                string Temp = Tools.ReadM(MyProductName, "DisplayVersion");
+                string Temp = Tools.ReadM(MyProductName + " " + MyVersion.Major, "DisplayVersion");
 
                 if (!String.IsNullOrEmpty(Temp))
                 {
@@ -133,6 +133,7 @@ namespace EInstaller
 
                 Controls.Add(this.MyLocation);
                 MyLocation.Value = GetProgramFiles();
+                MyLocation.OnChanged += new VObject(MyLocation_OnChanged);
 
                 Controls.Add(this.MyProgress);
                 MyProgress.Value = 0;
@@ -185,6 +186,11 @@ namespace EInstaller
                 CyratroSettings.Language = (LanguageNames)Enum.Parse(typeof(LanguageNames), MyLanguages.Value.Replace(" ", ""));
             }
             catch { }
+        }
+
+        private void MyLocation_OnChanged(object Value)
+        {
+            CyratroSettings.SetString("Location", MyLocation.Value);
         }
 
         private void CyratroSettings_OnLanguageChanged()
@@ -405,12 +411,12 @@ namespace EInstaller
 
                         if (Temp.Main)
                         {
-                            // If an all-users folder is known and the shortcut cannot be written
+                            // If no all-users folder is known, or the shortcut cannot be written
                             // there, the per-user folder is used instead.
-                            if (!String.IsNullOrEmpty(CommonStartMenu) && !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonStartMenu + MyProductName + " " + MyVersion.Major + ".lnk", MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build))
+                            if (String.IsNullOrEmpty(CommonStartMenu) || !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonStartMenu + MyProductName + " " + MyVersion.Major + ".lnk", MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build))
                                 AddShortcut(Dir + Temp.Name.Replace(".zip", ""), StartMenu + MyProductName + " " + MyVersion.Major + ".lnk", MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build);
 
-                            if (!String.IsNullOrEmpty(CommonDesktopMenu) && !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonDesktopMenu + MyProductName + " " + MyVersion.Major + ".lnk", MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build))
+                            if (String.IsNullOrEmpty(CommonDesktopMenu) || !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonDesktopMenu + MyProductName + " " + MyVersion.Major + ".lnk", MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build))
                                 AddShortcut(Dir + Temp.Name.Replace(".zip", ""), DesktopMenu + MyProductName + " " + MyVersion.Major + ".lnk", MyProductName + " " + MyVersion.Major + "." + MyVersion.Minor + "." + MyVersion.Build);
                         }
                         else
@@ -421,10 +427,10 @@ namespace EInstaller
                             // name with no period gives -1, Substring then throws, and the whole
                             // install fails.
                             LocalPeriod = Temp.Name.Replace(".zip", "").LastIndexOf('.');
-                            if (!String.IsNullOrEmpty(CommonStartMenu) && !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonStartMenu + Temp.Name.Substring(0, LocalPeriod) + " " + MyVersion.Major + ".lnk", Temp.Name.Substring(0, LocalPeriod)))
+                            if (String.IsNullOrEmpty(CommonStartMenu) || !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonStartMenu + Temp.Name.Substring(0, LocalPeriod) + " " + MyVersion.Major + ".lnk", Temp.Name.Substring(0, LocalPeriod)))
                                 AddShortcut(Dir + Temp.Name.Replace(".zip", ""), StartMenu + Temp.Name.Substring(0, LocalPeriod) + " " + MyVersion.Major + ".lnk", Temp.Name.Substring(0, LocalPeriod));
 
-                            if (!String.IsNullOrEmpty(CommonDesktopMenu) && !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonDesktopMenu + Temp.Name.Substring(0, LocalPeriod) + " " + MyVersion.Major + ".lnk", Temp.Name.Substring(0, LocalPeriod)))
+                            if (String.IsNullOrEmpty(CommonDesktopMenu) || !AddShortcut(Dir + Temp.Name.Replace(".zip", ""), CommonDesktopMenu + Temp.Name.Substring(0, LocalPeriod) + " " + MyVersion.Major + ".lnk", Temp.Name.Substring(0, LocalPeriod)))
                                 AddShortcut(Dir + Temp.Name.Replace(".zip", ""), DesktopMenu + Temp.Name.Substring(0, LocalPeriod) + " " + MyVersion.Major + ".lnk", Temp.Name.Substring(0, LocalPeriod));
                         }
                     }
