@@ -1,4 +1,7 @@
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
 using EInstaller.Utilities;
 using Microsoft.Win32;
 using Xunit;
@@ -36,6 +39,54 @@ namespace Installer.Tests
 
             Assert.Contains("Sample started from", Output);
             Assert.Contains("Sample 1", Output);
+        }
+
+        /// <summary>
+        /// An installer that fails shows its own error, copied from the message box with Ctrl+C.
+        /// </summary>
+        [Fact]
+        public void Start_ShowsTheInstallersOwnError()
+        {
+            File.WriteAllText(Sandbox.SettingsFile, "<settings");
+            using (Process Installer = Sandbox.StartInstaller("SilentInstall"))
+            {
+                string Box = Sandbox.X("xdotool", "search --sync --name \"^Cyratro Installer$\"").Split('\n')[0];
+                Thread.Sleep(1000);
+                Sandbox.X("xdotool", "windowfocus --sync " + Box + " key ctrl+c");
+                string Message = Sandbox.X("xclip", "-o -selection clipboard");
+                Sandbox.X("xdotool", "key Return");
+                Installer.WaitForExit(60000);
+
+                Assert.Contains("Cyratro Installer", Message);
+                Assert.DoesNotContain("target of an invocation", Message);
+            }
+        }
+
+        /// <summary>
+        /// Start on the finished screen closes the window once the program has started, and
+        /// keeps it open to show a start that failed.
+        /// </summary>
+        [Fact]
+        public void Start_KeepsTheWindowOpenWhenTheProgramCannotStart()
+        {
+            Sandbox.WriteSettings("Location=\"" + Sandbox.Location + "\"");
+            using (Process Installer = Sandbox.StartInstaller(""))
+            {
+                string Window = Sandbox.X("xdotool", "search --sync --name \"^Sample 1.0.0 Installer$\"").Split('\n')[0];
+                Thread.Sleep(1000);
+                Sandbox.X("xdotool", "mousemove --window " + Window + " 420 355 click 1");
+                Task Installed = Task.Run(() =>
+                {
+                    string Line;
+                    while ((Line = Installer.StandardOutput.ReadLine()) != null && Line != "Track: InstallComplete") { }
+                });
+                Assert.True(SpinWait.SpinUntil(() => Installed.IsCompleted, 60000));
+                File.Delete(Path.Combine(Dir, "Sample.exe"));
+                Sandbox.X("xdotool", "click 1");
+
+                Assert.False(Installer.WaitForExit(3000));
+                Installer.Kill();
+            }
         }
 
         /// <summary>

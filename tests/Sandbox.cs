@@ -41,19 +41,27 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// Runs the built installer with Argument, the Location setting at the sandbox, and gives
-        /// what it and the programs it starts printed, Tools.Track's lines among it.
+        /// Starts the built installer with Argument; its output holds Tools.Track's lines.
         /// </summary>
-        public static string RunInstaller(string Argument)
+        public static Process StartInstaller(string Argument)
         {
-            WriteSettings("Location=\"" + Location + "\"");
             ProcessStartInfo Start = new ProcessStartInfo("mono", "CyratroInstaller.exe " + Argument);
             Start.WorkingDirectory = AppDomain.CurrentDomain.BaseDirectory;
             Start.UseShellExecute = false;
             Start.RedirectStandardOutput = true;
             Start.EnvironmentVariables["MONO_IOMAP"] = "all";
             Start.EnvironmentVariables["MONO_TRACE_LISTENER"] = "Console.Out";
-            using (Process Installer = Process.Start(Start))
+            return Process.Start(Start);
+        }
+
+        /// <summary>
+        /// Runs the built installer with Argument, the Location setting at the sandbox, and gives
+        /// what it and the programs it starts printed, Tools.Track's lines among it.
+        /// </summary>
+        public static string RunInstaller(string Argument)
+        {
+            WriteSettings("Location=\"" + Location + "\"");
+            using (Process Installer = StartInstaller(Argument))
             {
                 var Output = Installer.StandardOutput.ReadToEndAsync();
                 // An error ends in a message box that waits for a click.
@@ -63,6 +71,27 @@ namespace Installer.Tests
                     throw new TimeoutException("The installer did not end: " + Argument);
                 }
                 return Output.Result;
+            }
+        }
+
+        /// <summary>
+        /// Runs an X tool (xdotool, xclip) on the test display, as a user's keys and mouse, and
+        /// gives what it printed.
+        /// </summary>
+        public static string X(string Tool, string Arguments)
+        {
+            ProcessStartInfo Start = new ProcessStartInfo(Tool, Arguments);
+            Start.UseShellExecute = false;
+            Start.RedirectStandardOutput = true;
+            using (Process Run = Process.Start(Start))
+            {
+                var Output = Run.StandardOutput.ReadToEndAsync();
+                if (!Output.Wait(60000))
+                {
+                    Run.Kill();
+                    throw new TimeoutException(Tool + " did not end: " + Arguments);
+                }
+                return Output.Result.Trim();
             }
         }
     }

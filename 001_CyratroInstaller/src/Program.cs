@@ -41,9 +41,10 @@ namespace Cyratro.Installer
             }
             catch (Exception exc)
             {
-                // Any failure while loading or running the installer is shown here, and Main
-                // returns 0 either way.
-                MessageBox.Show(exc.Message, "Cyratro Installer", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                // Any failure while loading or running the installer is shown here, the
+                // installer's own one in place of the invocation's wrapper, and Main returns 1.
+                MessageBox.Show((exc is TargetInvocationException ? exc.InnerException : exc).Message, "Cyratro Installer", MessageBoxButtons.OK, MessageBoxIcon.Stop);
+                return 1;
             }
             return 0;
         }

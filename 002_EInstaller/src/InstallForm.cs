@@ -163,8 +163,8 @@ namespace EInstaller
                 MyError = Lang.Get("ErrorLoad") + "\r\n" + Ex.Message;
                 Tools.TrackError(Ex.ToString());
                 MessageBox.Show(Ex.Message, Lang.Get("ErrorLoad"), MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                // A load failure leaves the form showing the error with a Retry button. Retry only
-                // returns to the first screen and does not reload the settings.
+                // A load failure leaves the form showing the error with Retry disabled, as the
+                // settings were not all read.
                 Fail(false);
             }
         }
@@ -295,9 +295,6 @@ namespace EInstaller
                     break;
 
                 case InstallStates.Finished:
-                    // Closing is allowed here because the state is no longer Installing. The
-                    // application is started after the window closes.
-                    Close();
                     // Start the application
                     if (MyMain != null)
                     {
@@ -313,6 +310,10 @@ namespace EInstaller
                             Fail(false);
                         }
                     }
+                    // Closing is allowed here because the state is no longer Installing. A start
+                    // that failed keeps the window open to show it.
+                    if (State == InstallStates.Finished)
+                        Close();
                     break;
             }
         }
@@ -678,7 +679,7 @@ namespace EInstaller
 
         private void Fail(bool AllowRetry)
         {
-            MyNext.Enabled = true;
+            MyNext.Enabled = AllowRetry;
             MyNext.Text = new LangText("~Retry");
             State = InstallStates.Failed;
             MyProgress.Visible = false;
