@@ -61,17 +61,9 @@ namespace Installer.Tests
         public static string RunInstaller(string Argument)
         {
             WriteSettings("Location=\"" + Location + "\"");
+            // An error ends in a message box that waits for a click.
             using (Process Installer = StartInstaller(Argument))
-            {
-                var Output = Installer.StandardOutput.ReadToEndAsync();
-                // An error ends in a message box that waits for a click.
-                if (!Output.Wait(60000))
-                {
-                    Installer.Kill();
-                    throw new TimeoutException("The installer did not end: " + Argument);
-                }
-                return Output.Result;
-            }
+                return OutputOf(Installer, "The installer did not end: " + Argument);
         }
 
         /// <summary>
@@ -84,15 +76,21 @@ namespace Installer.Tests
             Start.UseShellExecute = false;
             Start.RedirectStandardOutput = true;
             using (Process Run = Process.Start(Start))
+                return OutputOf(Run, Tool + " did not end: " + Arguments).Trim();
+        }
+
+        /// <summary>
+        /// What Run printed until it ended; one that runs past a minute is killed.
+        /// </summary>
+        private static string OutputOf(Process Run, string Timeout)
+        {
+            var Output = Run.StandardOutput.ReadToEndAsync();
+            if (!Output.Wait(60000))
             {
-                var Output = Run.StandardOutput.ReadToEndAsync();
-                if (!Output.Wait(60000))
-                {
-                    Run.Kill();
-                    throw new TimeoutException(Tool + " did not end: " + Arguments);
-                }
-                return Output.Result.Trim();
+                Run.Kill();
+                throw new TimeoutException(Timeout);
             }
+            return Output.Result;
         }
     }
 }
