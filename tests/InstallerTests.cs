@@ -52,8 +52,13 @@ namespace Installer.Tests
             {
                 string Box = Sandbox.X("xdotool", "search --sync --name \"^Cyratro Installer$\"").Split('\n')[0];
                 Thread.Sleep(1000);
-                Sandbox.X("xdotool", "windowfocus --sync " + Box + " key ctrl+c");
-                string Message = Sandbox.X("xclip", "-o -selection clipboard");
+                // The box may take the key before it is ready for it, so copy until the text is there.
+                string Message = "";
+                SpinWait.SpinUntil(() =>
+                {
+                    Sandbox.X("xdotool", "windowfocus --sync " + Box + " key ctrl+c");
+                    return (Message = Sandbox.X("xclip", "-o -selection clipboard")) != "";
+                }, 10000);
                 Sandbox.X("xdotool", "key Return");
                 Installer.WaitForExit(60000);
 
