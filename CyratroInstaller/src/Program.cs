@@ -22,11 +22,10 @@ namespace Cyratro.Installer
             //load
             try
             {
-                string[] asm = Assembly.GetExecutingAssembly().GetManifestResourceNames();
                 //load installer dll
                 Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("EInstaller.dll");
                 byte[] EasmBuff = new byte[stream.Length];
-                stream.Read(EasmBuff, 0, (int)stream.Length);
+                stream.Read(EasmBuff, 0, EasmBuff.Length);
                 stream.Close();
                 //load Install assembly
                 Assembly Easm = Assembly.Load(EasmBuff);
