@@ -563,15 +563,15 @@ namespace EInstaller
         /// </summary>
         private void SaveFile(string Name, string Dir)
         {
-            bool Retry = false;
+            bool Saved = false;
 
-            Stream MemoryStream = null;
+            Stream ResourceStream = null;
             FileStream FileStream = null;
             BinaryWriter BinaryWriter = null;
             int Tries = 0;
             do
             {
-                MemoryStream = null;
+                ResourceStream = null;
                 FileStream = null;
                 BinaryWriter = null;
                 try
@@ -580,7 +580,7 @@ namespace EInstaller
                     // GetManifestResourceStream returns null for a name that is not embedded, so a
                     // missing resource fails on Read below and goes through the same retry path as
                     // an I/O error.
-                    MemoryStream = Project.GetManifestResourceStream(Name);
+                    ResourceStream = Project.GetManifestResourceStream(Name);
                     // Go through the stream area until the indicated size.
                     byte[] Buff = new byte[1024];
                     int length = 0;
@@ -591,14 +591,14 @@ namespace EInstaller
 
                     do
                     {
-                        length = MemoryStream.Read(Buff, 0, 1024);
+                        length = ResourceStream.Read(Buff, 0, Buff.Length);
                         if (length > 0)
                             BinaryWriter.Write(Buff, 0, length);
                     }
                     while (length > 0);
                     BinaryWriter.Close();
                     FileStream.Close();
-                    MemoryStream.Close();
+                    ResourceStream.Close();
 
                     if (Name.EndsWith(".zip"))
                     {
@@ -610,9 +610,7 @@ namespace EInstaller
                         }
                         catch { }
                     }
-                    // Retry set to true is what ends the outer loop, so here it marks a completed
-                    // copy rather than a request to try again.
-                    Retry = true;
+                    Saved = true;
                 }
                 catch (Exception Ex)
                 {
@@ -643,8 +641,8 @@ namespace EInstaller
                         catch { }
                         try
                         {
-                            if (MemoryStream != null)
-                                MemoryStream.Close();
+                            if (ResourceStream != null)
+                                ResourceStream.Close();
                         }
                         catch { }
                         // The streams are closed before rethrowing so the half-written file is not
@@ -669,12 +667,12 @@ namespace EInstaller
                 catch { }
                 try
                 {
-                    if (MemoryStream != null)
-                        MemoryStream.Close();
+                    if (ResourceStream != null)
+                        ResourceStream.Close();
                 }
                 catch { }
             }
-            while (!Retry);
+            while (!Saved);
         }
 
         private void Fail(bool AllowRetry)
