@@ -142,12 +142,12 @@ namespace EInstaller
                 MyNext.Text = new LangText(InstallText);
                 MyNext.Click += new VObject(MyNext_Click);
 
-                bool OffLine = false;
+                bool HasFont = false;
 
                 try
                 {
-                    Font TempFont = new Font(Art.FontName, 14);
-                    OffLine = true;
+                    new Font(Art.FontName, 14);
+                    HasFont = true;
                 }
                 catch { }
 
@@ -155,7 +155,7 @@ namespace EInstaller
 
                 this.BringToFront();
 
-                Tools.Track("Installer," + CyratroSettings.Language + "," + OffLine + "," + TotalSteps + "," + InstallText);
+                Tools.Track("Installer," + CyratroSettings.Language + "," + HasFont + "," + TotalSteps + "," + InstallText);
                 CyratroSettings.OnLanguageChanged += new VEmpty(CyratroSettings_OnLanguageChanged);
             }
             catch (Exception Ex)
