@@ -51,7 +51,6 @@ namespace Installer.Tests
             using (Process Installer = Sandbox.StartInstaller("SilentInstall"))
             {
                 string Box = Sandbox.X("xdotool", "search --sync --name \"^Cyratro Installer$\"").Split('\n')[0];
-                Thread.Sleep(1000);
                 // The box may take the key before it is ready for it, so copy until the text is there.
                 string Message = "";
                 SpinWait.SpinUntil(() =>
